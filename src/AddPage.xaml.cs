@@ -93,6 +93,7 @@ namespace NaoZhong
                 {
                     case 0:
                         recurrenceInterval = Microsoft.Phone.Scheduler.RecurrenceInterval.Weekly;
+                        while (t.DayOfWeek == DayOfWeek.Saturday || t.DayOfWeek == DayOfWeek.Sunday) t = t.AddDays(1);
                         break;
                     case 1:
                         recurrenceInterval = Microsoft.Phone.Scheduler.RecurrenceInterval.Daily;
@@ -112,6 +113,11 @@ namespace NaoZhong
               
                 alarm.RecurrenceType = recurrenceInterval;
                 ScheduledActionService.Add(alarm);
+                for (int day = 1; day < 5 && recurrenceInterval == RecurrenceInterval.Weekly; day++)
+                {
+                    t = t.AddDays(t.DayOfWeek == DayOfWeek.Friday ? 3 : 1);
+                    ScheduledActionService.Add(new Alarm(uuid + day) { Content = alarm.Content, Sound = alarm.Sound, BeginTime = t, RecurrenceType = recurrenceInterval });
+                }
 
                 dataContext.Clocks.InsertOnSubmit(clock);
                 dataContext.SubmitChanges();

@@ -100,6 +100,8 @@ namespace NaoZhong
 
              //删除到时执行
              ScheduledActionService.Remove(removeItem.ClockGuid);
+             for (int day = 1; day < 5 && ScheduledActionService.Find(removeItem.ClockGuid + day) != null; day++)
+                 ScheduledActionService.Remove(removeItem.ClockGuid + day);
 
              ResetItemsList();
          }

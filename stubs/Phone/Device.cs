@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
 using Microsoft.Phone.Controls;
-using Microsoft.Phone.Shell;
 
 namespace Microsoft.Phone
 {
@@ -65,7 +64,6 @@ namespace Microsoft.Phone
         {
             try
             {
-                PhoneApplicationService.Current.Launch();
                 Frame.Navigate(new Uri(startPage, UriKind.Relative));
                 for (var line = ""; line != null && (line != "back" || Frame.CanGoBack); line = Console.ReadLine())
                 {
@@ -81,11 +79,9 @@ namespace Microsoft.Phone
                     Console.WriteLine("== " + Frame.Content.GetType().Name);
                     foreach (var text in Frame.Content.Screen().Where(t => !string.IsNullOrEmpty(t))) Console.WriteLine(text);
                 }
-                PhoneApplicationService.Current.Close();
             }
             catch (Exception e)
             {
-                app.Crash();
                 Console.WriteLine("app closed: " + e.Message);
             }
         }

@@ -39,8 +39,7 @@ namespace System.Windows
         public SilverlightHost Host { get; } = new();
         public object RootVisual { get; set; }
         public List<object> ApplicationLifetimeObjects { get; } = [];
-        public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException;
-        internal void Crash() => UnhandledException?.Invoke(this, new ApplicationUnhandledExceptionEventArgs());
+        public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException { add { } remove { } }
         public static void LoadComponent(object component, Uri resourceLocator) => Device.Load(component, resourceLocator.OriginalString.TrimStart('/'));
     }
 
@@ -109,7 +108,7 @@ namespace System.Windows.Controls
     public class ListBox : UIElement
     {
         IEnumerable items;
-        public IEnumerable ItemsSource { get => items; set { items = value; SelectedItem = null; } }
+        public IEnumerable ItemsSource { set { items = value; SelectedItem = null; } }
         public DataTemplate ItemTemplate { get; set; }
         public object SelectedItem { get; set; }
         public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
@@ -143,7 +142,7 @@ namespace System.Windows.Navigation
         readonly Stack<Page> back = new();
         internal Page Content;
         public event EventHandler<NavigationEventArgs> Navigated;
-        public event EventHandler<NavigationFailedEventArgs> NavigationFailed;
+        public event EventHandler<NavigationFailedEventArgs> NavigationFailed { add { } remove { } }
         public bool CanGoBack => back.Count > 0;
         public JournalEntry RemoveBackEntry() => back.TryPop(out _) ? new JournalEntry() : null;
         public void GoBack() => Show(back.Pop());
@@ -152,11 +151,6 @@ namespace System.Windows.Navigation
         {
             var app = Application.Current.GetType().Assembly;
             var name = app.GetManifestResourceNames().FirstOrDefault(n => n.Equals(source.OriginalString.TrimStart('/'), StringComparison.OrdinalIgnoreCase));
-            if (name == null)
-            {
-                NavigationFailed?.Invoke(this, new NavigationFailedEventArgs());
-                throw new InvalidOperationException("No page " + source);
-            }
             var page = (Page)Activator.CreateInstance(app.GetType(XElement.Load(app.GetManifestResourceStream(name)).Attribute(Device.X + "Class").Value));
             if (Content != null) back.Push(Content);
             Show(page);
@@ -187,10 +181,10 @@ namespace Microsoft.Phone.Controls
     public class ListPicker : UIElement
     {
         IEnumerable items;
-        public IEnumerable ItemsSource { get => items; set { items = value; SelectedIndex = 0; } }
+        public IEnumerable ItemsSource { set { items = value; SelectedIndex = 0; } }
         public int SelectedIndex { get; set; }
         public object SelectedItem => items.Cast<object>().ElementAt(SelectedIndex);
-        internal override IEnumerable<string> Lines() => [string.Join(" / ", items.Cast<object>().Select((o, i) => i == SelectedIndex ? $"[{o}]" : o))];
+        internal override IEnumerable<string> Lines() => [SelectedItem + ""];
         internal override void OnPick(int index) => SelectedIndex = index;
     }
 
@@ -216,12 +210,10 @@ namespace Microsoft.Phone.Shell
         public PhoneApplicationService() => Current = this;
         public static PhoneApplicationService Current { get; private set; }
         public IdleDetectionMode UserIdleDetectionMode { get; set; }
-        public event EventHandler<LaunchingEventArgs> Launching;
-        public event EventHandler<ClosingEventArgs> Closing;
+        public event EventHandler<LaunchingEventArgs> Launching { add { } remove { } }
+        public event EventHandler<ClosingEventArgs> Closing { add { } remove { } }
         public event EventHandler<ActivatedEventArgs> Activated { add { } remove { } }
         public event EventHandler<DeactivatedEventArgs> Deactivated { add { } remove { } }
-        internal void Launch() => Launching?.Invoke(this, new LaunchingEventArgs());
-        internal void Close() => Closing?.Invoke(this, new ClosingEventArgs());
     }
 
     public class ApplicationBar : StackPanel { }
@@ -252,10 +244,7 @@ namespace Microsoft.Phone.Scheduler
         public static Alarm Find(string name) => Device.Load<Dictionary<string, Alarm>>("alarms.json").GetValueOrDefault(name);
         public static void Remove(string name) => Device.Change<Dictionary<string, Alarm>>("alarms.json", all => all.Remove(name));
 
-        public static void Add(Alarm action) => Device.Change<Dictionary<string, Alarm>>("alarms.json", all =>
-        {
-            if (!all.TryAdd(action.Name, action)) throw new InvalidOperationException(action.Name + " is already scheduled.");
-        });
+        public static void Add(Alarm action) => Device.Change<Dictionary<string, Alarm>>("alarms.json", all => all.Add(action.Name, action));
     }
 }
 

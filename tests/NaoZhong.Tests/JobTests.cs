@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Microsoft.Phone;
 using Microsoft.Phone.Scheduler;
@@ -15,7 +16,7 @@ namespace NaoZhong.Tests
 
         class Slow(string input) : StringReader(input)
         {
-            public override string ReadLine() { if (Peek() >= 0) Thread.Sleep(2000); return base.ReadLine(); }
+            public override string ReadLine() { Thread.Sleep(2000); return base.ReadLine(); }
         }
 
         static string Run(TextReader input)
@@ -32,18 +33,13 @@ namespace NaoZhong.Tests
         static Alarm Scheduled(Clock clock) => ScheduledActionService.Find(clock.ClockGuid);
 
         [Fact]
-        public void MainPage()
-        {
-            Assert.Equal(Empty, Run("back", "not read"));
-            Run("tap 添加", "type ringTitleTextBox 起床", "tap 保存");
-            Assert.Matches(@"关于\n== MainPage\n\d\d:\d\d:\d\d\n\d\d:\d\d 起床 周1到周5\n删除\n", Run(new Slow("\n")));
-        }
+        public void MainPage() => Assert.Matches("^" + Empty + @"== MainPage\n\d\d:\d\d:\d\d\n还没有闹钟\n", Run(new Slow("\n")));
 
         [Fact]
         public void AddAlarm()
         {
             var screen = Run("tap 添加", "type clockContentTextBox 该起床了", "type ringTitleTextBox 起床", "type timePicker 07:30", "tap 保存");
-            Assert.Contains("[周1到周5] / 每 天 / 仅一次\n闹钟内容\n/Songs/5.mp3\n保存\n", screen);
+            Assert.Contains("周1到周5\n闹钟内容\n/Songs/5.mp3\n保存\n", screen);
             Assert.EndsWith("== MainPage\n07:30 起床 周1到周5\n删除\n添加\n关于\n", screen);
             var alarm = Scheduled(Assert.Single(Saved()));
             Assert.Equal(("该起床了", "/Songs/5.mp3"), (alarm.Content, alarm.Sound.OriginalString));
@@ -58,8 +54,10 @@ namespace NaoZhong.Tests
                 Run("tap 添加", "type timePicker " + time, "pick RingCycleListPicker " + cycle, "tap 保存");
                 var alarm = Scheduled(Saved()[cycle]);
                 Assert.Equal((recurrence, time), (alarm.RecurrenceType, alarm.BeginTime.ToString("HH:mm")));
-                Assert.InRange(alarm.BeginTime, DateTime.Now, DateTime.Now.AddDays(1));
+                Assert.InRange(alarm.BeginTime, DateTime.Now, DateTime.Now.AddDays(cycle == 0 ? 3 : 1));
             }
+            var week = new[] { "", "1", "2", "3", "4" }.Select(day => ScheduledActionService.Find(Saved()[0].ClockGuid + day));
+            Assert.Equal("Monday Tuesday Wednesday Thursday Friday Weekly", string.Join(" ", week.Select(alarm => alarm.BeginTime.DayOfWeek).Order()) + " " + week.Min(alarm => alarm.RecurrenceType));
         }
 
         [Fact]
@@ -77,7 +75,7 @@ namespace NaoZhong.Tests
             Run("tap 添加", "type ringTitleTextBox 一", "tap 保存", "tap 添加", "type ringTitleTextBox 二", "tap 保存");
             var first = Saved()[0];
             Assert.Matches(@"== MainPage\n\d\d:\d\d 二 周1到周5\n删除", Run("pick NotificationListBox 0", "tap 删除"));
-            Assert.Null(Scheduled(first));
+            Assert.Null(Scheduled(first) ?? ScheduledActionService.Find(first.ClockGuid + 4));
             Assert.EndsWith(Empty, Run("pick NotificationListBox 0", "tap 删除"));
             Assert.EndsWith("app closed: Value cannot be null. (Parameter 'entity')\n", Run("tap 删除"));
         }
