@@ -56,7 +56,7 @@ namespace NaoZhong.Tests
                 Assert.Equal((recurrence, time), (alarm.RecurrenceType, alarm.BeginTime.ToString("HH:mm")));
                 Assert.InRange(alarm.BeginTime, DateTime.Now, DateTime.Now.AddDays(cycle == 0 ? 3 : 1));
             }
-            var week = new[] { "", "1", "2", "3", "4" }.Select(day => ScheduledActionService.Find(Saved()[0].ClockGuid + day));
+            var week = new[] { "", "1", "2", "3", "4" }.Select(day => ScheduledActionService.Find(Saved()[0].ClockGuid + day)).ToArray();
             Assert.Equal("Monday Tuesday Wednesday Thursday Friday Weekly", string.Join(" ", week.Select(alarm => alarm.BeginTime.DayOfWeek).Order()) + " " + week.Min(alarm => alarm.RecurrenceType));
         }
 
